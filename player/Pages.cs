@@ -1,0 +1,67 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+// One static method a page, named after it (StoryPage, Level1 ... Level5), builds that page's scene under root.
+// This part holds what every level's scene has in common.
+public static partial class Pages
+{
+	// The page manager with its effects, and the prefabs the level code loads by name.
+	static T Manager<T>(Transform root) where T : GamePageManager
+	{
+		var pm = Scene.Add<T>("PageManager", root);
+		pm.quanpingParticle = Scene.Add<ParticleSystem>("QuanpingParticle", root);
+		pm.quanpingsmallParticle = Scene.Add<ParticleSystem>("QuanpingSmallParticle", root);
+		pm.levelfinishParticle = Scene.Add<ParticleSystem>("LevelFinishParticle", root);
+		pm.fingerTip = Scene.Inactive(Scene.Ui("FingerTip", root)).gameObject;
+		EngineHost.RegisterPrefab("StarAnimImage", () => Scene.Ui("StarAnimImage", null).gameObject);
+		EngineHost.RegisterPrefab("MagicParticle", () => Scene.Add<ParticleSystem>("MagicParticle", null).gameObject);
+		EngineHost.RegisterPrefab("PresentPopup", () => {
+			var popup = Scene.Add<PresentPopupController>("PresentPopup", null);
+			Button("PresentCloseBtn", popup.transform, 0, 0, popup.OnClickClose);
+			return popup.gameObject;
+		});
+		EngineHost.RegisterPrefab("MakeupChecklistPopup", () => {
+			var popup = Scene.Add<CheckListPopup>("MakeupChecklistPopup", null);
+			Button("ChecklistCloseBtn", popup.transform, 0, 0, popup.OnClickClose);
+			return popup.gameObject;
+		});
+		return pm;
+	}
+
+	// A UI button: an Image with a UITouchScale whose click the scene wires to handler.
+	static UITouchScale Button(string name, Transform parent, float x, float y, UnityAction handler = null)
+	{
+		var rt = Scene.Ui(name, parent, x, y);
+		rt.gameObject.AddComponent<Image>().sprite = Scene.Blank(name);
+		var touch = rt.gameObject.AddComponent<UITouchScale>();
+		if (handler != null)
+			touch.onTouchClick.AddPersistentListener(handler);
+		return touch;
+	}
+
+	// The dialogue bar, with its next button ("NextBtn").
+	static BottomText BottomText(Transform root)
+	{
+		var bottom = Scene.Add<BottomText>("BottomText", root, 0, -4);
+		bottom.textBar = Scene.Ui("TextBar", bottom.transform).gameObject;
+		bottom.txtContent = Scene.Ui("TxtContent", bottom.textBar.transform).gameObject.AddComponent<Text>();
+		bottom.headIcon = Scene.Ui("HeadIcon", bottom.textBar.transform, -6, 0).gameObject.AddComponent<Image>();
+		Button("NextBtn", bottom.textBar.transform, 6, 0, bottom.OnClickNext);
+		return bottom;
+	}
+
+	static TextAsset Text(string path)
+	{
+		return Resources.Load<TextAsset>(path);
+	}
+
+	static Sprite[] Sprites(int count)
+	{
+		var sprites = new Sprite[count];
+		for (int i = 0; i < count; i++)
+			sprites[i] = Scene.Blank("sprite" + i);
+		return sprites;
+	}
+}

@@ -1,0 +1,64 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Bandage popup: the brush paints the bandage, a pattern icon sets its pattern and the stickers
+/// under stickerContainer are dragged into place. Close hands the bandage to the game view, if
+/// anything was painted or chosen.
+/// </summary>
+public class BandagePopupController : BasePopUp
+{
+	public RenderTexturePainter bandagePaint;
+	public SpriteRenderer pattern;
+	public Transform stickerContainer;
+	public UGUIDrag brush;
+	public RectTransform patternIcons;
+
+	private bool m_Changed;
+
+	protected override IEnumerator Start()
+	{
+		checkViewLoaded = CurePageManager.Instance.gameViewController;
+		return base.Start();
+	}
+
+	protected override void OnUnlockContents()
+	{
+		UnlockToolIcons(patternIcons);
+	}
+
+	protected override void OnStart()
+	{
+		base.OnStart();
+		if (!bandagePaint.isInited)
+		{
+			bandagePaint.Init();
+		}
+		brush.OnDragAction += (arg1, arg2) =>
+		{
+			bandagePaint.Drawing(Camera.main.WorldToScreenPoint(brush.triggerPos.position));
+			m_Changed = true;
+		};
+		brush.OnEndDragAction += (arg1, arg2) =>
+		{
+			bandagePaint.EndDraw();
+		};
+	}
+
+	// Expects the pattern button's second child to hold the icon Image.
+	public void ChangePattern(GameObject go)
+	{
+		pattern.sprite = go.transform.GetChild(1).GetComponent<Image>().sprite;
+		m_Changed = true;
+	}
+
+	public void OnClickClose()
+	{
+		if (m_Changed)
+		{
+			CurePageManager.Instance.gameViewController.RefreshBandageDisplay(this);
+		}
+		Close();
+	}
+}

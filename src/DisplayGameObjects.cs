@@ -1,0 +1,26 @@
+using UnityEngine;
+
+// Shows one of its children at a time.
+public class DisplayGameObjects : MonoBehaviour
+{
+    public void ChangeDisplayWithIndex(int index)
+    {
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            transform.GetChild(i).gameObject.SetActive(i == index);
+        }
+    }
+
+    public static int GetIndexInParent(GameObject go)
+    {
+        Transform parent = go.transform.parent;
+        if (parent == null)
+            return 0;
+        for (int i = 0; i < parent.childCount; i++)
+        {
+            if (parent.GetChild(i) == go.transform)
+                return i;
+        }
+        return -1;
+    }
+}

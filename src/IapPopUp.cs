@@ -1,0 +1,7 @@
+public class IapPopUp : BasePopUp
+{
+	public enum IapShopType
+	{
+		Full_Level,
+	}
+}
