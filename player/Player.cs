@@ -23,8 +23,12 @@ public class Player
 		EngineHost.onSceneLoad = name => {
 			scene = name;
 			output.WriteLine("scene " + name + " loaded");
-			if (name == "MapPage")
+			if (name == "MapPage") {
+				// Loading a scene ends the current one (its objects are destroyed at the end of this frame), as in Unity.
+				foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>())
+					if (t.parent == null) UnityEngine.Object.Destroy(t.gameObject);
 				output.WriteLine("the map page is not part of this game: say load <Page>");
+			}
 			else if (Page(name) != null)
 				Load(name);
 		};
@@ -120,12 +124,12 @@ public class Player
 		return go;
 	}
 
-	bool Refused(GameObject go)
+	// taker: the component that takes this input (UITouchScale for a click, UGUIDrag for a drag), if any.
+	bool Refused(GameObject go, Behaviour taker)
 	{
 		var image = go.GetComponent<Image>();
-		var drag = go.GetComponent<UGUIDrag>();
 		string why = blocked ? "input is blocked" : image != null && !image.raycastTarget ? "it takes no touch"
-			: drag != null && !drag.enabled ? "it is not enabled" : null;
+			: taker != null && !taker.enabled ? "it is not enabled" : null;
 		if (why != null)
 			output.WriteLine(go.name + " not taken: " + why);
 		return why != null;
@@ -139,7 +143,7 @@ public class Player
 	public void Click(string name)
 	{
 		var go = Find(name);
-		if (go == null || Refused(go))
+		if (go == null || Refused(go, go.GetComponent<UITouchScale>()))
 			return;
 		bool ui = go.GetComponent<UITouchScale>() != null || go.GetComponent<RectTransform>() != null;
 		var at = Screen(go.transform.position);
@@ -153,7 +157,7 @@ public class Player
 	{
 		var go = Find(name);
 		var target = go == null ? null : Find(targetName);
-		if (target == null || Refused(go))
+		if (target == null || Refused(go, go.GetComponent<UGUIDrag>()))
 			return;
 		var drag = go.GetComponent<UGUIDrag>();
 		var trigger = drag != null && drag.triggerPos != null ? drag.triggerPos : go.transform;

@@ -6,7 +6,7 @@ public static class Scene
 	public static GameObject Obj(string name, Transform parent, float x = 0, float y = 0)
 	{
 		var go = new GameObject(name);
-		go.transform.SetParent(parent);
+		go.transform.SetParent(parent, false);
 		go.transform.localPosition = new Vector3(x, y, 0);
 		return go;
 	}
@@ -20,7 +20,7 @@ public static class Scene
 	{
 		var go = new GameObject(name);
 		var rt = go.AddComponent<RectTransform>();
-		rt.SetParent(parent);
+		rt.SetParent(parent, false);
 		rt.localPosition = new Vector3(x, y, 0);
 		return rt;
 	}
