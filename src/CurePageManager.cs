@@ -72,7 +72,7 @@ public class CurePageManager : GamePageManager {
 		// their progress.
 		if (UnlockManager.instance.GetUnlockMapLevel () < 6) {
 			BasePageManager.sharedData ["UnlockedMap"] = 6;
-			UnlockManager.instance.SetMapLevel (2);
+			UnlockManager.instance.SetMapLevel (6);
 		}
 
 		UnlockManager.instance.SaveLvCompleteCount();

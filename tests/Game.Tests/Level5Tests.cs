@@ -1,0 +1,32 @@
+using UnityEngine;
+using Xunit;
+public class Level5Tests
+{
+	const string Story = "wait 1\nclick NextBtn\nwait 1\nclick NextBtn\nwait 1\nclick NextBtn\nwait 3\n";
+
+	[Fact]
+	public void CuringWithTheFiveToolsCompletesTheLevel()
+	{
+		var output = Play.Run("Level5", Story + "drag PaperTool PaperSlot 2\nwait 2\ndrag XRayTool Wound\nwait 2\n"
+			+ "drag Brush BandagePaint\nclick Pattern2\ndrag Sticker1 BandagePaint\nclick BandageDoneBtn\nwait 2\n"
+			+ "drag IceBagTool IceBagTarget\nwait 2\nclick IceBag2\nwait 7\ndrag TowelTool TowelSlot1 2\nwait 1\n"
+			+ "drag TowelTool TowelSlot2 2\nwait 2\ndrag NeedleTool NeedleTarget\nwait 2\nclick Patch1\nwait 6\n"
+			+ "click PresentCloseBtn\nwait 1\n", 5);
+		Assert.Contains("doneCount: 5", output);
+		Assert.Contains("Sound not found: Sounds/LV5/painful", output);
+		Assert.Contains("popup PresentPopup(Clone) shown", output);
+		Assert.Contains("scene MapPage loaded", output);
+		Assert.Equal(6, PlayerPrefs.GetInt("UnlockMapLevel"));
+		Assert.Equal(1, PlayerPrefs.GetInt("LvCompleteCount"));
+	}
+
+	[Fact]
+	public void PaperDroppedAwayFromItsSlotReturnsAndCountsNothing()
+	{
+		var output = Play.Run("Level5", Story + "drag PaperTool Wound 2\nwait 3\n", 5);
+		Assert.DoesNotContain("not taken", output);
+		Assert.DoesNotContain("doneCount", output);
+		Assert.Equal(1f, GameObject.Find("PaperSlot").GetComponent<Bone2D.Slot>().color.a);
+		Assert.Equal(3f, GameObject.Find("PaperTool").transform.position.y, 3);
+	}
+}
