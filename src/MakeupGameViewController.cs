@@ -254,6 +254,7 @@ public class MakeupGameViewController : BaseView
                 // ends.
                 miaAnimator.GetComponent<MermaidMia>().touchBody.OnMermaidNormalBodyChangeDone += () =>
                 {
+                    BlockLayer.Remove(0);
                     // 设置药水瓶done
                     SetToolDone(toolMagicBottleClick.gameObject);
 
