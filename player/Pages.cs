@@ -64,4 +64,31 @@ public static partial class Pages
 			sprites[i] = Scene.Blank("sprite" + i);
 		return sprites;
 	}
+
+	// An inspector call inside a popup prefab (a method by name, given the icon itself or nothing): a component, so
+	// Instantiate points it at the clone as it does the scene's persistent calls.
+	public class PrefabCall : MonoBehaviour
+	{
+		public MonoBehaviour receiver;
+		public string method;
+		public bool passSelf;
+
+		public static PrefabCall Add(GameObject go, MonoBehaviour receiver, string method)
+		{
+			var call = go.AddComponent<PrefabCall>();
+			call.receiver = receiver;
+			call.method = method;
+			return call;
+		}
+
+		public void Call()
+		{
+			receiver.SendMessage(method, passSelf ? gameObject : null);
+		}
+
+		public void Call(CollisionTriggerTool tool)
+		{
+			Call();
+		}
+	}
 }

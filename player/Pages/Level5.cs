@@ -90,20 +90,13 @@ public static partial class Pages
 			popup.patternIcons = Scene.Ui("PatternIcons", t, -7, 0);
 			for (int i = 1; i <= 3; i++) {
 				var icon = CureIcon("Pattern" + i, popup.patternIcons, 2.5f - 1.5f * i);
-				var call = icon.gameObject.AddComponent<BandagePatternIcon>();
-				call.popup = popup;
-				icon.onTouchClick.AddPersistentListener(call.Choose);
+				var call = PrefabCall.Add(icon.gameObject, popup, "ChangePattern");
+				call.passSelf = true;
+				icon.onTouchClick.AddPersistentListener(call.Call);
 			}
 			Button("BandageDoneBtn", t, 6, 4, popup.OnClickClose);
 			return popup.gameObject;
 		});
-	}
-
-	// The inspector's ChangePattern(icon) call, on the icon so that Instantiate retargets it to the clone.
-	public class BandagePatternIcon : MonoBehaviour
-	{
-		public BandagePopupController popup;
-		public void Choose() { popup.ChangePattern(gameObject); }
 	}
 
 	static Collider2D CureSlot(string name, Transform parent, float x, float y)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine: Camera (fixed screen mapping), renderers, sprites, textures, materials, Animator, ParticleSystem
+// Stand-in for UnityEngine: Camera (fixed screen mapping), renderers, sprites, textures, materials, Animator (each Play traced), ParticleSystem
 using System;
 
 namespace UnityEngine {
@@ -110,7 +110,7 @@ namespace UnityEngine {
 		public float clipLength = 1f;
 		string state = "";
 		public float speed { get; set; } = 1;
-		public void Play(string stateName) => state = stateName;
+		public void Play(string stateName) { state = stateName; EngineHost.trace("animation " + stateName + " on " + name); }
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
 			new[] { new AnimatorClipInfo { clip = new AnimationClip { name = state, length = clipLength } } };
 	}
