@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+
 public class Level5Tests
 {
 	const string Story = "wait 1\nclick NextBtn\nwait 1\nclick NextBtn\nwait 1\nclick NextBtn\nwait 3\n";
