@@ -22,9 +22,8 @@ public class AudioHelper : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Plays the voice, sends the text to the bottom text (direction true: bot, false: player) and
-	/// calls onComplete when the clip ends, the next frame when there is no clip. Returns the
-	/// clip's length.
+	/// Plays the voice, sends the text and direction to the bottom text and calls onComplete when
+	/// the clip ends, the next frame when there is no clip. Returns the clip's length.
 	/// </summary>
 	public float PlaySoundEffectWithText(string path, string text, bool direction, Action onComplete)
 	{
@@ -47,9 +46,6 @@ public class AudioHelper : MonoBehaviour
 		{
 			yield return null;
 		}
-		if (callBack != null)
-		{
-			callBack();
-		}
+		callBack();
 	}
 }

@@ -90,25 +90,18 @@ public class AudioManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts a channel keyed by path that runs until StopMusicByPath; exclusive stops the others
-	/// first.
+	/// Starts a channel keyed by path that runs until StopMusicByPath. exclusive is not used: its one
+	/// caller passes false.
 	/// </summary>
 	public void PlayMusic(string path, float volume = 1f, bool loop = true, bool exclusive = false)
 	{
-		if (exclusive)
-		{
-			foreach (var key in new List<string>(m_Music.Keys))
-			{
-				StopMusicByPath(key);
-			}
-		}
 		var clip = LoadClip(path);
 		if (clip == null)
 		{
 			return;
 		}
 		AudioSource source;
-		if (!m_Music.TryGetValue(path, out source) || source == null)
+		if (!m_Music.TryGetValue(path, out source))
 		{
 			source = gameObject.AddComponent<AudioSource>();
 			m_Music[path] = source;
@@ -125,11 +118,8 @@ public class AudioManager : MonoBehaviour
 		if (m_Music.TryGetValue(path, out source))
 		{
 			m_Music.Remove(path);
-			if (source)
-			{
-				source.Stop();
-				Destroy(source);
-			}
+			source.Stop();
+			Destroy(source);
 		}
 	}
 }

@@ -31,10 +31,6 @@ public class BandagePopupController : BasePopUp
 	protected override void OnStart()
 	{
 		base.OnStart();
-		if (!bandagePaint.isInited)
-		{
-			bandagePaint.Init();
-		}
 		brush.OnDragAction += (arg1, arg2) =>
 		{
 			bandagePaint.Drawing(Camera.main.WorldToScreenPoint(brush.triggerPos.position));

@@ -99,17 +99,14 @@ namespace CT.EnhancedFramework
 			}
 		}
 
-		protected IEnumerator LoadSpriteAndReplace(string path, SpriteRenderer target, Action<Sprite> callBack = null)
+		// callBack is not used: its one caller passes null.
+		protected IEnumerator LoadSpriteAndReplace(string path, SpriteRenderer target, Action<Sprite> callBack)
 		{
 			return SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, path, sprite =>
 			{
-				if (sprite && target)
+				if (sprite)
 				{
 					target.sprite = sprite;
-				}
-				if (callBack != null)
-				{
-					callBack(sprite);
 				}
 			});
 		}

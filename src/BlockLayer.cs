@@ -2,23 +2,23 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// One full-screen input blocker, a GameObject named after the Show argument. Show while it is up
-/// keeps it (and cancels a delayed Remove); Remove with nothing shown does nothing.
+/// One full-screen input blocker, a GameObject named after the first Show argument. Each Show is
+/// matched by a Remove (after its delay); the layer goes when the last is removed. Remove with
+/// nothing shown does nothing.
 /// </summary>
 public class BlockLayer : MonoBehaviour
 {
 	private static BlockLayer m_Current;
+	private static int m_Count;
 
 	public static void Show(string name)
 	{
 		if (m_Current == null)
 		{
 			m_Current = new GameObject(name).AddComponent<BlockLayer>();
+			m_Count = 0;
 		}
-		else
-		{
-			m_Current.StopAllCoroutines();
-		}
+		m_Count++;
 	}
 
 	public static void Remove(float delay = 0f)
@@ -29,10 +29,9 @@ public class BlockLayer : MonoBehaviour
 		}
 		if (delay > 0)
 		{
-			m_Current.StopAllCoroutines();
 			m_Current.StartCoroutine(m_Current.RemoveAfter(delay));
 		}
-		else
+		else if (--m_Count <= 0)
 		{
 			Destroy(m_Current.gameObject);
 			m_Current = null;

@@ -32,7 +32,7 @@ public class BottomText : MonoBehaviour
 		Messenger.RemoveEventListener("EVENT_SKIP_TEXT", HideText);
 	}
 
-	// The head icon sits on the left for the bot and on the right for the player.
+	// direction true puts the head icon on the left, false on the right.
 	void ShowText(string text, bool direction)
 	{
 		var pos = headIcon.transform.localPosition;

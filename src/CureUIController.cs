@@ -10,7 +10,6 @@ using UnityEngine;
 public class CureUIController : CleanupUIController
 {
 	public RectTransform[] SecondIcons;
-	private bool m_Closing;
 
 	void Start()
 	{
@@ -40,11 +39,6 @@ public class CureUIController : CleanupUIController
 	// As HideSecondBar, but going on to onClosed.
 	void CloseSecondBar(Action onClosed)
 	{
-		if (m_Closing)
-		{
-			return;
-		}
-		m_Closing = true;
 		BlockLayer.Show("BlockLayer2");
 		secondBar.DOKill(false);
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1f, 0.4f);
@@ -56,7 +50,6 @@ public class CureUIController : CleanupUIController
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1f, 0.9f);
 		firstBar.DOAnchorPosX(85, 0.4f).SetDelay(0.9f).SetEase(Ease.OutBack).OnComplete(() => {
 			BlockLayer.Remove();
-			m_Closing = false;
 			onClosed();
 		});
 	}

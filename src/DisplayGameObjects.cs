@@ -13,14 +13,6 @@ public class DisplayGameObjects : MonoBehaviour
 
     public static int GetIndexInParent(GameObject go)
     {
-        Transform parent = go.transform.parent;
-        if (parent == null)
-            return 0;
-        for (int i = 0; i < parent.childCount; i++)
-        {
-            if (parent.GetChild(i) == go.transform)
-                return i;
-        }
-        return -1;
+        return go.GetIndexInParent();
     }
 }

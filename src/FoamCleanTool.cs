@@ -17,8 +17,7 @@ public class FoamCleanTool : CollisionTriggerTool
         if (_done || _time < cleanTime)
             return;
         _done = true;
-        if (foam)
-            foam.SetActive(false);
+        foam.SetActive(false);
         onCleanComplete.Invoke();
     }
 }

@@ -17,8 +17,7 @@ public class FoamTool : CollisionTriggerTool
         if (_done || _time < addTime)
             return;
         _done = true;
-        if (foam)
-            foam.SetActive(true);
+        foam.SetActive(true);
         onAddComplete.Invoke();
     }
 }

@@ -44,18 +44,12 @@ public class GamePageManager : BasePageManager
 
 	public void ShowFingerTip()
 	{
-		if (fingerTip)
-		{
-			fingerTip.SetActive(true);
-		}
+		fingerTip.SetActive(true);
 	}
 
 	public void HideFingerTip()
 	{
-		if (fingerTip)
-		{
-			fingerTip.SetActive(false);
-		}
+		fingerTip.SetActive(false);
 	}
 
 	public void SetSounds(string[] soundPaths)

@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The loading overlay: Create shows it and loads the scene after the delay; it stays until the
-/// next page has preloaded and calls Remove.
+/// The loading overlay: Create shows it and loads the scene after the delay; the load ends it with
+/// the rest of the scene. Remove takes it away at once.
 /// </summary>
 public class Loading : MonoBehaviour
 {

@@ -5,17 +5,11 @@ using UnityEngine;
 public class MagicBottleTool : MonoBehaviour
 {
     public Transform drop;
-    public ParticleSystem pourParticle;
     public float pourTime = 1f;
 
     public void PourTo(Vector3 worldPos)
     {
-        if (pourParticle)
-            pourParticle.Play();
-        if (drop)
-        {
-            drop.gameObject.SetActive(true);
-            drop.DOMove(worldPos, pourTime).OnComplete(() => drop.gameObject.SetActive(false));
-        }
+        drop.gameObject.SetActive(true);
+        drop.DOMove(worldPos, pourTime).OnComplete(() => drop.gameObject.SetActive(false));
     }
 }

@@ -31,10 +31,6 @@ public class MakeMenuPopupController : BasePopUp
 	protected override void OnStart()
 	{
 		base.OnStart();
-		if (!menuPaint.isInited)
-		{
-			menuPaint.Init();
-		}
 		// As the dish brush: the painter draws where the brush's trigger point is, in screen space.
 		brush.OnDragAction += (arg1, arg2) =>
 		{

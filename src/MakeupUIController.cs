@@ -9,8 +9,6 @@ using UnityEngine;
 /// </summary>
 public class MakeupUIController : CleanupUIController
 {
-	private bool m_Closing;
-
 	private MakeupGameViewController GameView
 	{
 		get { return MakeupPageManager.Instance.gameViewController; }
@@ -47,11 +45,6 @@ public class MakeupUIController : CleanupUIController
 
 	void ChooseOintment(GameObject bottle)
 	{
-		if (m_Closing)
-		{
-			return;
-		}
-		m_Closing = true;
 		GameView.ChangeOintment(bottle);
 
 		// As HideSecondBar: the bottles leave, the first bar returns, then the tool is hinted.
@@ -66,7 +59,6 @@ public class MakeupUIController : CleanupUIController
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1f, 0.9f);
 		firstBar.DOAnchorPosX(85, 0.4f).SetDelay(0.9f).SetEase(Ease.OutBack).OnComplete(() => {
 			BlockLayer.Remove();
-			m_Closing = false;
 			GameView.ShowOintmentToolDrag();
 		});
 	}

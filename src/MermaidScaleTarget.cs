@@ -9,16 +9,11 @@ public class MermaidScaleTarget : MonoBehaviour
 
     public void ShowScar(float seconds)
     {
-        var render = GetComponent<SpriteRenderer>();
-        if (render)
-            render.DOFade(0, seconds);
-        if (scar)
-        {
-            Color c = scar.color;
-            c.a = 0;
-            scar.color = c;
-            scar.gameObject.SetActive(true);
-            scar.DOFade(1, seconds);
-        }
+        GetComponent<SpriteRenderer>().DOFade(0, seconds);
+        Color c = scar.color;
+        c.a = 0;
+        scar.color = c;
+        scar.gameObject.SetActive(true);
+        scar.DOFade(1, seconds);
     }
 }

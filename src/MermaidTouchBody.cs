@@ -19,16 +19,12 @@ public class MermaidTouchBody : MonoBehaviour
 
     IEnumerator Change()
     {
-        if (mask)
-            mask.SetActive(true);
+        mask.SetActive(true);
         yield return new WaitForSeconds(maskTime);
-        if (fishBody)
-            fishBody.SetActive(false);
-        if (normalBody)
-            normalBody.SetActive(true);
+        fishBody.SetActive(false);
+        normalBody.SetActive(true);
         yield return new WaitForSeconds(maskTime);
-        if (mask)
-            mask.SetActive(false);
+        mask.SetActive(false);
         if (OnMermaidNormalBodyChangeDone != null)
             OnMermaidNormalBodyChangeDone();
     }

@@ -5,7 +5,6 @@ using UnityEngine;
 public class RenderTexturePainter : MonoBehaviour
 {
     public Material canvasMat;
-    public Texture2D sourceTexture;
     public int canvasWidth = 256;
     public int canvasHeight = 256;
     public Vector2 canvasSize = new Vector2(4, 4);
@@ -26,19 +25,10 @@ public class RenderTexturePainter : MonoBehaviour
 
     public void Init()
     {
-        if (sourceTexture)
-        {
-            _canvas = new Texture2D(sourceTexture.width, sourceTexture.height);
-            _canvas.SetPixels(sourceTexture.GetPixels());
-        }
-        else
-        {
-            _canvas = new Texture2D(canvasWidth, canvasHeight);
-            _canvas.SetPixels(new Color[canvasWidth * canvasHeight]);
-        }
+        _canvas = new Texture2D(canvasWidth, canvasHeight);
+        _canvas.SetPixels(new Color[canvasWidth * canvasHeight]);
         _canvas.Apply();
-        // Own instance, so a shared material asset is not repainted by every painter.
-        canvasMat = canvasMat ? new Material(canvasMat) : new Material(Shader.Find("Sprites/Default"));
+        canvasMat = new Material(Shader.Find("Sprites/Default"));
         canvasMat.mainTexture = _canvas;
         var render = GetComponent<Renderer>();
         if (render)
@@ -48,8 +38,6 @@ public class RenderTexturePainter : MonoBehaviour
 
     public void Drawing(Vector3 screenPos)
     {
-        if (!isInited)
-            Init();
         Vector3 local = Camera.main.ScreenToWorldPoint(screenPos) - transform.position;
         float x = (local.x / canvasSize.x + 0.5f) * _canvas.width;
         float y = (local.y / canvasSize.y + 0.5f) * _canvas.height;
@@ -89,8 +77,6 @@ public class RenderTexturePainter : MonoBehaviour
 
     public void ClearCanvas()
     {
-        if (!isInited)
-            Init();
         _canvas.SetPixels(new Color[_canvas.width * _canvas.height]);
         _canvas.Apply();
         _hasLast = false;

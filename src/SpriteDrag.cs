@@ -2,8 +2,8 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 
-// Drags a world sprite by its collider (or its parent's). With a SpriteDragHoverListener, a drop
-// that no handler takes returns it to cachePosition and cacheScale.
+// Drags a world sprite by its collider. With a SpriteDragHoverListener, a drop that no handler
+// takes returns it to cachePosition and cacheScale.
 public class SpriteDrag : MonoBehaviour
 {
     public Vector3 cachePosition;
@@ -45,10 +45,7 @@ public class SpriteDrag : MonoBehaviour
 
     bool IsHit(Vector3 w)
     {
-        var col = GetComponent<Collider2D>();
-        if (col == null && transform.parent != null)
-            col = transform.parent.GetComponent<Collider2D>();
-        return col != null && Array.IndexOf(Physics2D.OverlapPointAll(new Vector2(w.x, w.y)), col) >= 0;
+        return Array.IndexOf(Physics2D.OverlapPointAll(new Vector2(w.x, w.y)), GetComponent<Collider2D>()) >= 0;
     }
 
     void Drop(Vector3 w)

@@ -14,22 +14,21 @@ public class SpriteDragHoverListener : MonoBehaviour
 
     public void addSpecifiedTarget(Collider2D target)
     {
-        if (target != null && !targets.Contains(target))
-            targets.Add(target);
+        targets.Add(target);
     }
 
     public void removeSpecifiedTarget(GameObject target)
     {
-        targets.RemoveAll(c => c == null || c.gameObject == target);
+        targets.RemoveAll(c => c.gameObject == target);
     }
 
     public void OnDrop(Vector3 pointer)
     {
         var atSprite = Physics2D.OverlapPointAll(new Vector2(transform.position.x, transform.position.y));
         var atPointer = Physics2D.OverlapPointAll(new Vector2(pointer.x, pointer.y));
-        foreach (var col in targets.ToArray())
+        foreach (var col in targets)
         {
-            if (col != null && (Array.IndexOf(atSprite, col) >= 0 || Array.IndexOf(atPointer, col) >= 0))
+            if (Array.IndexOf(atSprite, col) >= 0 || Array.IndexOf(atPointer, col) >= 0)
             {
                 onHoverTarget.Invoke(gameObject, col.gameObject);
                 return;

@@ -59,6 +59,6 @@ public class SpriteLayerInputManager : MonoBehaviour
     void Send(string message, GameObject target)
     {
         var evt = new TouchEvent { pointerOnObject = target };
-        (receiver ? receiver : gameObject).SendMessage(message, evt, SendMessageOptions.DontRequireReceiver);
+        receiver.SendMessage(message, evt, SendMessageOptions.DontRequireReceiver);
     }
 }

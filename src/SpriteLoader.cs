@@ -29,9 +29,6 @@ public static class SpriteLoader
 			Debug.LogError("Load failed: " + path);
 		}
 		www.Dispose();
-		if (onLoaded != null)
-		{
-			onLoaded(sprite);
-		}
+		onLoaded(sprite);
 	}
 }

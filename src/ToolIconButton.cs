@@ -1,16 +1,8 @@
-using DG.Tweening;
-using UnityEngine;
-
 public class ToolIconButton : BaseTool
 {
+    // animate is not used: every caller passes false.
     public void Unlock(bool animate)
     {
         Unlock();
-        if (animate)
-        {
-            var scale = transform.localScale;
-            transform.localScale = scale * 1.2f;
-            transform.DOScale(scale, 0.3f).SetEase(Ease.OutBack);
-        }
     }
 }

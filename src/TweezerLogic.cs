@@ -9,17 +9,13 @@ public class TweezerLogic : MonoBehaviour
     public void AddItem(Sprite s)
     {
         item = s;
-        if (itemRender)
-        {
-            itemRender.sprite = s;
-            itemRender.gameObject.SetActive(true);
-        }
+        itemRender.sprite = s;
+        itemRender.gameObject.SetActive(true);
     }
 
     public void ClearItem()
     {
         item = null;
-        if (itemRender)
-            itemRender.gameObject.SetActive(false);
+        itemRender.gameObject.SetActive(false);
     }
 }

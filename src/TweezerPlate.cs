@@ -13,11 +13,7 @@ public class TweezerPlate : MonoBehaviour
     {
         gameObject.SetActive(true);
         transform.localScale = Vector3.zero;
-        transform.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack).OnComplete(() =>
-        {
-            if (onShown != null)
-                onShown();
-        });
+        transform.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack).OnComplete(() => onShown());
     }
 
     public void AddToPlateAndHide(RectTransform tool, Action onDone)
@@ -25,21 +21,15 @@ public class TweezerPlate : MonoBehaviour
         tool.DOMove(transform.position, 0.4f).OnComplete(() =>
         {
             var logic = tool.GetComponentInChildren<TweezerLogic>();
-            if (items && _count < items.childCount)
-            {
-                var item = items.GetChild(_count).GetComponent<SpriteRenderer>();
-                if (item && logic)
-                    item.sprite = logic.item;
-                items.GetChild(_count).gameObject.SetActive(true);
-            }
+            var item = items.GetChild(_count).GetComponent<SpriteRenderer>();
             _count++;
-            if (logic)
-                logic.ClearItem();
+            item.sprite = logic.item;
+            item.gameObject.SetActive(true);
+            logic.ClearItem();
             transform.DOScale(Vector3.zero, 0.3f).SetDelay(0.3f).SetEase(Ease.InBack).OnComplete(() =>
             {
                 gameObject.SetActive(false);
-                if (onDone != null)
-                    onDone();
+                onDone();
             });
         });
     }

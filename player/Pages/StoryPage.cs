@@ -39,6 +39,6 @@ public static partial class Pages
 	// A material asset shared with the scene file, holding its original (editor) texture.
 	static Material StoryMaterial(string name)
 	{
-		return new Material { name = name, mainTexture = new Texture2D(4, 4) { name = name + " (original)" } };
+		return new Material(Shader.Find("Sprites/Default")) { name = name, mainTexture = new Texture2D(4, 4) { name = name + " (original)" } };
 	}
 }

@@ -1,8 +1,7 @@
 // Stand-in for UnityEngine: AudioSource and AudioClip (nothing is heard; each play is traced "sound <clip name>")
 namespace UnityEngine {
 	public class AudioClip : Object {
-		public float length { get; private set; }
-		public static AudioClip Create(string name, float length) => new AudioClip { name = name, length = length };
+		public float length { get; }
 	}
 
 	public class AudioSource : Behaviour {

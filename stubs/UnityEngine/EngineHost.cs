@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine: the host API driving simulated frames (EngineHost), Time, Debug, Application, Screen, Input
+// Stand-in for UnityEngine: the host API driving simulated frames (EngineHost), Time, Debug, Application, Input
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -81,7 +81,6 @@ namespace UnityEngine {
 		}
 
 		public static void RegisterPrefab(string resourcesPath, Func<GameObject> build) => prefabs[resourcesPath] = build;
-		public static void RegisterAsset(string resourcesPath, Object asset) => assets[resourcesPath] = asset;
 
 		// Prefabs are built lazily, on first load, with asset mode on.
 		internal static Object LoadAsset(string path) {
@@ -117,11 +116,6 @@ namespace UnityEngine {
 			}
 			return null;
 		}
-	}
-
-	public static class Screen {
-		public static int width => 1920;
-		public static int height => 1080;
 	}
 
 	public static class Input {

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.EventSystems {
 	public class PointerEventData {
-		public Vector2 position, pressPosition, delta;
+		public Vector2 position, pressPosition;
 	}
 	public interface IEventSystemHandler { }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
@@ -39,7 +39,6 @@ namespace UnityEngine {
 			Input.mousePosition = screen;
 			var ped = press;
 			if (ped == null) return;
-			ped.delta = screen - ped.position;
 			ped.position = screen;
 			if (dragged == null) return;
 			if (!dragging) {
@@ -56,7 +55,6 @@ namespace UnityEngine {
 			var ped = press;
 			if (ped == null) return;
 			press = null;
-			ped.delta = screen - ped.position;
 			ped.position = screen;
 			Send<IPointerUpHandler>(pressed, h => h.OnPointerUp(ped));
 			if (dragging) Send<IEndDragHandler>(dragged, h => h.OnEndDrag(ped));

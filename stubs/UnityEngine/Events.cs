@@ -8,7 +8,7 @@ namespace UnityEngine.Events {
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-	public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
+	public enum UnityEventCallState { Off, RuntimeOnly }
 
 	[Serializable]
 	public abstract class UnityEventBase {
@@ -16,11 +16,8 @@ namespace UnityEngine.Events {
 		readonly List<UnityEventCallState> states = new List<UnityEventCallState>();
 		readonly List<Delegate> calls = new List<Delegate>();
 
-		public int GetPersistentEventCount() => persistent.Count;
 		public void SetPersistentListenerState(int index, UnityEventCallState state) => states[index] = state;
-		public void RemoveAllListeners() => calls.Clear();
 		protected void Add(Delegate d) => calls.Add(d);
-		protected void Remove(Delegate d) => calls.Remove(d);
 		protected void AddPersistent(Delegate d) { persistent.Add(d); states.Add(UnityEventCallState.RuntimeOnly); }
 		protected List<Delegate> Listeners() => persistent.Where((d, i) => states[i] != UnityEventCallState.Off).Concat(calls).ToList();
 
@@ -39,23 +36,18 @@ namespace UnityEngine.Events {
 	[Serializable]
 	public class UnityEvent : UnityEventBase {
 		public void AddListener(UnityAction call) => Add(call);
-		public void RemoveListener(UnityAction call) => Remove(call);
 		public void AddPersistentListener(UnityAction call) => AddPersistent(call);
 		public void Invoke() { foreach (UnityAction a in Listeners()) a(); }
 	}
 
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase {
-		public void AddListener(UnityAction<T0> call) => Add(call);
-		public void RemoveListener(UnityAction<T0> call) => Remove(call);
 		public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Listeners()) a(arg0); }
 	}
 
 	[Serializable]
 	public class UnityEvent<T0, T1> : UnityEventBase {
-		public void AddListener(UnityAction<T0, T1> call) => Add(call);
-		public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
 		public void AddPersistentListener(UnityAction<T0, T1> call) => AddPersistent(call);
 		public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Listeners()) a(arg0, arg1); }
 	}

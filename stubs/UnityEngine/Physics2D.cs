@@ -19,13 +19,7 @@ namespace UnityEngine {
 		internal override bool Hit(Vector2 d, Vector2 s) => Math.Abs(d.x) <= size.x * s.x / 2 && Math.Abs(d.y) <= size.y * s.y / 2;
 	}
 
-	public class CircleCollider2D : Collider2D {
-		public float radius { get; set; } = 0.5f;
-		internal override bool Hit(Vector2 d, Vector2 s) => d.magnitude <= radius * Math.Max(s.x, s.y);
-	}
-
 	public static class Physics2D {
-		public static Collider2D OverlapPoint(Vector2 point) => OverlapPointAll(point).FirstOrDefault();
 		public static Collider2D[] OverlapPointAll(Vector2 point) =>
 			EngineHost.objects.ToArray().SelectMany(o => o.comps.OfType<Collider2D>()).Where(c => c.OverlapPoint(point)).ToArray();
 	}

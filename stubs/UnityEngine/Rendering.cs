@@ -20,19 +20,10 @@ namespace UnityEngine {
 	}
 
 	public class Renderer : Component {
-		bool instanced;
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public Material sharedMaterial { get; set; }
-		// Like Unity, the first read gives this renderer its own copy of the shared material.
-		public Material material {
-			get {
-				if (!instanced) { sharedMaterial = sharedMaterial ? new Material(sharedMaterial) : new Material(); instanced = true; }
-				return sharedMaterial;
-			}
-			set { sharedMaterial = value; instanced = true; }
-		}
 	}
 
 	public class SpriteRenderer : Renderer {
@@ -41,11 +32,10 @@ namespace UnityEngine {
 	}
 
 	public class Sprite : Object {
-		public Texture2D texture { get; private set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture ? texture.name : "" };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture ? texture.name : "" };
 	}
 
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureWrapMode { Clamp }
 
 	public class Texture : Object {
 		public int width { get; protected set; }
@@ -57,10 +47,8 @@ namespace UnityEngine {
 		Color[] pixels;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		Color[] Px => pixels ?? (pixels = new Color[width * height]);
-		public Color GetPixel(int x, int y) => Px[Index(x, y)];
 		public void SetPixel(int x, int y, Color c) => Px[Index(x, y)] = c;
 		int Index(int x, int y) => Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1);
-		public Color[] GetPixels() => (Color[])Px.Clone();
 		public void SetPixels(Color[] colors) => Array.Copy(colors, Px, Math.Min(colors.Length, Px.Length));
 		public void Apply() { }
 
@@ -96,12 +84,7 @@ namespace UnityEngine {
 	}
 
 	public class Material : Object {
-		public Material() { }
 		public Material(Shader shader) { }
-		public Material(Material source) {
-			name = source.name;
-			mainTexture = source.mainTexture;
-		}
 		public Texture mainTexture { get; set; }
 	}
 
@@ -123,9 +106,8 @@ namespace UnityEngine {
 
 	public class ParticleSystem : Component {
 		int max = 1000;
-		public bool isPlaying { get; private set; }
-		public void Play() => isPlaying = true;
-		public void Stop() => isPlaying = false;
+		public void Play() { }
+		public void Stop() { }
 		public MainModule main => new MainModule(this);
 		// A handle: writes go through to the particle system, as in Unity.
 		public struct MainModule {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 
 namespace UnityEngine {
 	public static class Resources {
@@ -38,7 +37,6 @@ namespace UnityEngine {
 		public byte[] bytes { get; }
 		public string error { get; }
 		public bool isDone => true;
-		public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
 		public Texture2D texture {
 			get {
 				var t = new Texture2D(8, 8);
@@ -78,15 +76,7 @@ namespace UnityEngine {
 		static void Set(string key, string value) { D[key] = value; Write(); }
 
 		public static int GetInt(string key, int defaultValue = 0) => D.TryGetValue(key, out var v) && int.TryParse(v, out var r) ? r : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) =>
-			D.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var r) ? r : defaultValue;
-		public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) ? v : defaultValue;
 		public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
-		public static void SetFloat(string key, float value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
-		public static void SetString(string key, string value) => Set(key, value);
-		public static bool HasKey(string key) => D.ContainsKey(key);
-		public static void DeleteKey(string key) { if (D.Remove(key)) Write(); }
-		public static void DeleteAll() { D.Clear(); Write(); }
 		public static void Save() { Write(); EngineHost.trace("PlayerPrefs saved"); }
 	}
 }
