@@ -4,27 +4,12 @@ using UnityEngine;
 
 /// <summary>
 /// Level 5 UI: the Cleanup tool bars. SecondIcons[0] holds the ice bags and SecondIcons[1] the
-/// patches (both under FragranceIcons, so UnlockToolsAndDecoras unlocks them). A tap on an icon
-/// closes its bar; when the first bar is back, the ice-bag rub or the stitch starts.
+/// patches (both under FragranceIcons, so UnlockToolsAndDecoras unlocks them). When the second
+/// bar is closed, the ice-bag rub or the stitch starts, whichever bar it showed.
 /// </summary>
 public class CureUIController : CleanupUIController
 {
 	public RectTransform[] SecondIcons;
-
-	void Start()
-	{
-		var view = CurePageManager.Instance.gameViewController;
-		CloseOnChoice(SecondIcons[0], view.StartIceBagAnimation);
-		CloseOnChoice(SecondIcons[1], view.StartNeedleAnimation);
-	}
-
-	void CloseOnChoice(RectTransform bar, Action onClosed)
-	{
-		foreach (var icon in bar.GetComponentsInChildren<UITouchScale>(true))
-		{
-			icon.onTouchClick.AddListener(() => CloseSecondBar(onClosed));
-		}
-	}
 
 	public void ShowSecondBar(int index)
 	{
@@ -36,9 +21,13 @@ public class CureUIController : CleanupUIController
 		BasePopUp.Show<BandagePopupController>("BandagePopup", from);
 	}
 
-	// As HideSecondBar, but going on to onClosed.
-	void CloseSecondBar(Action onClosed)
+	/// <summary>
+	/// As CleanupUIController.HideSecondBar, but going on to this level's next step.
+	/// </summary>
+	public new void HideSecondBar()
 	{
+		var view = CurePageManager.Instance.gameViewController;
+		Action onClosed = SecondIcons[0].gameObject.activeSelf ? (Action) view.StartIceBagAnimation : view.StartNeedleAnimation;
 		BlockLayer.Show("BlockLayer2");
 		secondBar.DOKill(false);
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1f, 0.4f);

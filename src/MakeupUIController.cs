@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Level 1 UI: the Cleanup tool bars, with the ointment bottles as FragranceIcons. The first tool
-/// opens once the bar is in. A tap on the ointment tool brings up the bottles; the bottle tapped
-/// goes to ChangeOintment, and when the bar has gone the ointment tool is hinted.
+/// opens once the bar is in. A tap on the ointment tool brings up the bottles; when their bar has
+/// gone the ointment tool is hinted.
 /// </summary>
 public class MakeupUIController : CleanupUIController
 {
@@ -17,12 +17,6 @@ public class MakeupUIController : CleanupUIController
 	void Start()
 	{
 		GameView.tools[3].GetComponent<UITouchScale>().onTouchClick.AddListener(() => ShowSecondBar(FragranceIcons));
-		// The bottles are FragranceIcons' children; their order selects the ointment.
-		for (int i = 0; i < FragranceIcons.childCount; i++)
-		{
-			var go = FragranceIcons.GetChild(i).gameObject;
-			go.GetComponent<UITouchScale>().onTouchClick.AddListener(() => ChooseOintment(go));
-		}
 	}
 
 	/// <summary>
@@ -43,11 +37,12 @@ public class MakeupUIController : CleanupUIController
 		GameView.tools[0].SetTouchEnable(true);
 	}
 
-	void ChooseOintment(GameObject bottle)
+	/// <summary>
+	/// As CleanupUIController.HideSecondBar: the bottles leave, the first bar returns, then the
+	/// ointment tool is hinted.
+	/// </summary>
+	public new void HideSecondBar()
 	{
-		GameView.ChangeOintment(bottle);
-
-		// As HideSecondBar: the bottles leave, the first bar returns, then the tool is hinted.
 		BlockLayer.Show("BlockLayer2");
 		secondBar.DOKill(false);
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1f, 0.4f);

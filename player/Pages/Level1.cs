@@ -24,10 +24,13 @@ public static partial class Pages
 		Scene.Ui("Content", Scene.Ui("Viewport", Scene.Ui("ScrollBar", ui.secondBar)));
 		ui.FragranceIcons = Scene.Ui("OintmentIcons", canvas);
 		ui.FragranceIcons.sizeDelta = new Vector2(150, 500);
-		for (int i = 0; i < 3; i++)
-			Button("Ointment" + i, ui.FragranceIcons, 0, 150 - 150 * i);
+		Button("OintmentDoneBtn", ui.secondBar, 0, -450, ui.HideSecondBar);
 
 		var gvc = pm.gameViewController = Scene.Inactive(Scene.Add<MakeupGameViewController>("MakeupGVC", root));
+		for (int i = 0; i < 3; i++) {
+			var ointmentBottle = Button("Ointment" + i, ui.FragranceIcons, 0, 150 - 150 * i);
+			ointmentBottle.onTouchClick.AddPersistentListener(() => gvc.ChangeOintment(ointmentBottle.gameObject));
+		}
 		var container = gvc.container = Scene.Obj("Container", gvc.transform).transform;
 		gvc.miaAnimator = Scene.Add<Animator>("Mia", container);
 		var mia = gvc.miaAnimator.gameObject.AddComponent<MermaidMia>();

@@ -66,6 +66,7 @@ public static partial class Pages
 
 		ui.secondBar = Scene.Ui("SecondBar", left, -120, 0);
 		Scene.Ui("Content", Scene.Ui("Viewport", Scene.Ui("ScrollBar", ui.secondBar)));
+		Button("BarDoneBtn", ui.secondBar, 0, -450, ui.HideSecondBar);
 		ui.FragranceIcons = Scene.Ui("FragranceIcons", left);
 		ui.SecondIcons = new[] {
 			CureBar("IceBag", ui.FragranceIcons, gvc.ChangeIceBag),

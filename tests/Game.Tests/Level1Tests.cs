@@ -13,7 +13,7 @@ public class Level1Tests
 		var output = Play.Run("Level1", Story + Bottle
 			+ "drag TweezerTool BodyScale0\nwait 3\ndrag TweezerTool BodyScale1\nwait 3\ndrag TweezerTool BodyScale2\nwait 4\n"
 			+ "drag LaserTool FaceScale0\nwait 4\ndrag LaserTool FaceScale1\nwait 5\n"
-			+ "click OintmentTool\nwait 2\nclick Ointment1\nwait 2\ndrag OintmentTool Scar0\nwait 4\ndrag OintmentTool Scar1\nwait 5\n"
+			+ "click OintmentTool\nwait 2\nclick Ointment1\nclick OintmentDoneBtn\nwait 2\ndrag OintmentTool Scar0\nwait 4\ndrag OintmentTool Scar1\nwait 5\n"
 			+ "drag ClothTool MiaBody\nwait 5\n");
 		Assert.DoesNotContain("not taken", output);
 		Assert.Contains("popup PresentPopup(Clone) shown", output);

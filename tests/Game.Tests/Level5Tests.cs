@@ -10,8 +10,8 @@ public class Level5Tests
 	{
 		var output = Play.Run("Level5", Story + "drag PaperTool PaperSlot 2\nwait 2\ndrag XRayTool Wound\nwait 2\n"
 			+ "drag Brush BandagePaint\nclick Pattern2\ndrag Sticker1 BandagePaint\nclick BandageDoneBtn\nwait 2\n"
-			+ "drag IceBagTool IceBagTarget\nwait 2\nclick IceBag2\nwait 7\ndrag TowelTool TowelSlot1 2\nwait 1\n"
-			+ "drag TowelTool TowelSlot2 2\nwait 2\ndrag NeedleTool NeedleTarget\nwait 2\nclick Patch1\nwait 6\n"
+			+ "drag IceBagTool IceBagTarget\nwait 2\nclick IceBag2\nwait 1\nclick BarDoneBtn\nwait 7\ndrag TowelTool TowelSlot1 2\nwait 1\n"
+			+ "drag TowelTool TowelSlot2 2\nwait 2\ndrag NeedleTool NeedleTarget\nwait 2\nclick Patch1\nwait 1\nclick BarDoneBtn\nwait 6\n"
 			+ "click PresentCloseBtn\nwait 1\n", 5);
 		Assert.Contains("doneCount: 5", output);
 		Assert.Contains("Sound not found: Sounds/LV5/painful", output);
