@@ -52,6 +52,27 @@ public static partial class Pages
 		return bottom;
 	}
 
+	// The tool bars every Cleanup-style level UI has: a canvas in pixels (0.01 world units each), the top buttons, the
+	// hand tip, the first bar and the second bar with its scroll content.
+	static T ToolBars<T>(Transform root) where T : CleanupUIController
+	{
+		var canvas = Scene.Ui("Canvas", root);
+		canvas.localScale = Vector3.one * 0.01f;
+		var ui = canvas.gameObject.AddComponent<T>();
+		var top = Scene.Ui("Top", canvas, 0, 540);
+		ui.btnHome = Scene.Ui("BtnHome", top, -860, 100);
+		ui.btnStore = Scene.Ui("BtnStore", top, 860, 100);
+		ui.btnMoregame = Scene.Ui("BtnMoregame", top, 720, 100);
+		ui.handTip = Scene.Inactive(Scene.Ui("HandTip", canvas));
+		ui.handTip.gameObject.AddComponent<Image>();
+		var left = Scene.Ui("Left", canvas, -960, 0);
+		ui.firstBar = Scene.Ui("FirstBar", left, -90, 0);
+		Scene.Ui("FirstBarBg", ui.firstBar);
+		ui.secondBar = Scene.Ui("SecondBar", left, -120, 0);
+		Scene.Ui("Content", Scene.Ui("Viewport", Scene.Ui("ScrollBar", ui.secondBar)));
+		return ui;
+	}
+
 	static TextAsset Text(string path)
 	{
 		return Resources.Load<TextAsset>(path);

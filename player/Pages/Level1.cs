@@ -8,21 +8,9 @@ public static partial class Pages
 	static void Level1(Transform root)
 	{
 		var pm = Manager<MakeupPageManager>(root);
-		var canvas = Scene.Ui("Canvas", root);
-		canvas.localScale = Vector3.one * 0.01f;
-		var ui = pm.uiController = canvas.gameObject.AddComponent<MakeupUIController>();
-		var top = Scene.Ui("Top", canvas, 0, 540);
-		ui.btnHome = Scene.Ui("BtnHome", top, -860, 100);
-		ui.btnStore = Scene.Ui("BtnStore", top, 860, 100);
-		ui.btnMoregame = Scene.Ui("BtnMoregame", top, 720, 100);
-		ui.handTip = Scene.Inactive(Scene.Ui("HandTip", canvas));
-		ui.handTip.gameObject.AddComponent<Image>();
-		var left = Scene.Ui("Left", canvas, -960, 0);
-		var bar = ui.firstBar = Scene.Ui("FirstBar", left, -90, 0);
-		Scene.Ui("FirstBarBg", bar);
-		ui.secondBar = Scene.Ui("SecondBar", left, -120, 0);
-		Scene.Ui("Content", Scene.Ui("Viewport", Scene.Ui("ScrollBar", ui.secondBar)));
-		ui.FragranceIcons = Scene.Ui("OintmentIcons", canvas);
+		var ui = pm.uiController = ToolBars<MakeupUIController>(root);
+		var bar = ui.firstBar;
+		ui.FragranceIcons = Scene.Ui("OintmentIcons", ui.transform);
 		ui.FragranceIcons.sizeDelta = new Vector2(150, 500);
 		Button("OintmentDoneBtn", ui.secondBar, 0, -450, ui.HideSecondBar);
 

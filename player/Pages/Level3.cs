@@ -11,22 +11,10 @@ public static partial class Pages
 	static void Level3(Transform root)
 	{
 		var pm = Manager<CleanupPageManager>(root);
-		var canvas = Scene.Ui("Canvas", root);
-		canvas.localScale = Vector3.one * 0.01f;
-		var ui = pm.uiController = Scene.Add<CleanupUIController>("CleanupUI", canvas);
-		var top = Scene.Ui("Top", canvas, 0, 540);
-		ui.btnHome = Scene.Ui("BtnHome", top, -860, 100);
-		ui.btnStore = Scene.Ui("BtnStore", top, 860, 100);
-		ui.btnMoregame = Scene.Ui("BtnMoregame", top, 720, 100);
-		var progress = Button("ProgressBtn", top, 580, -60);
+		var ui = pm.uiController = ToolBars<CleanupUIController>(root);
+		var bar = ui.firstBar;
+		var progress = Button("ProgressBtn", ui.btnHome.parent, 580, -60);
 		progress.onTouchClick.AddPersistentListener(() => ui.ShowProgressPopup(progress.transform));
-		ui.handTip = Scene.Inactive(Scene.Ui("HandTip", canvas));
-		Scene.Ui("HandImage", ui.handTip).gameObject.AddComponent<Image>();
-		var left = Scene.Ui("Left", canvas, -960, 0);
-		var bar = ui.firstBar = Scene.Ui("FirstBar", left, -90, 0);
-		Scene.Ui("FirstBarBg", bar);
-		ui.secondBar = Scene.Ui("SecondBar", left, -120, 0);
-		Scene.Ui("Content", Scene.Ui("Viewport", Scene.Ui("ScrollBar", ui.secondBar)));
 		Button("FragranceDoneBtn", ui.secondBar, 0, -450, ui.HideSecondBar);
 
 		var gv = pm.gameViewController = Scene.Inactive(Scene.Add<CleanupGameViewController>("CleanupGVC", root));
@@ -97,7 +85,7 @@ public static partial class Pages
 		var bottle = CleanupTool("Bottle", bar, -300, gv.OnBottleHoverTarget, glasses);
 		gv.tools = new[] { ext, towel, fragrance, broom, bottle }.Select(t => t.GetComponent<UIToolCompleteCheck>()).ToArray();
 
-		ui.FragranceIcons = Scene.Ui("FragranceIcons", canvas);
+		ui.FragranceIcons = Scene.Ui("FragranceIcons", ui.transform);
 		ui.FragranceIcons.sizeDelta = new Vector2(150, 600);
 		for (int i = 0; i < 3; i++) {
 			var icon = Button("Fragrance" + (i + 1), ui.FragranceIcons, 0, 200 - 200 * i);

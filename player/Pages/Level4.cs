@@ -10,21 +10,9 @@ public static partial class Pages
 	static void Level4(Transform root)
 	{
 		var pm = Manager<MakeFoodPageManager>(root);
-		var canvas = Scene.Ui("Canvas", root);
-		canvas.localScale = Vector3.one * 0.01f;
-		var ui = pm.uiController = canvas.gameObject.AddComponent<MakeFoodUIController>();
-		var top = Scene.Ui("Top", canvas, 0, 540);
-		ui.btnHome = Scene.Ui("BtnHome", top, -860, 100);
-		ui.btnStore = Scene.Ui("BtnStore", top, 860, 100);
-		ui.btnMoregame = Scene.Ui("BtnMoregame", top, 720, 100);
-		ui.handTip = Scene.Inactive(Scene.Ui("HandTip", canvas));
-		ui.handTip.gameObject.AddComponent<Image>();
-		var left = Scene.Ui("Left", canvas, -960, 0);
-		var bar = ui.firstBar = Scene.Ui("FirstBar", left, -90, 0);
-		Scene.Ui("FirstBarBg", bar);
-		ui.secondBar = Scene.Ui("SecondBar", left, -120, 0);
-		Scene.Ui("Content", Scene.Ui("Viewport", Scene.Ui("ScrollBar", ui.secondBar)));
-		ui.FragranceIcons = Scene.Ui("FragranceIcons", canvas);
+		var ui = pm.uiController = ToolBars<MakeFoodUIController>(root);
+		var bar = ui.firstBar;
+		ui.FragranceIcons = Scene.Ui("FragranceIcons", ui.transform);
 
 		var gvc = pm.gameViewController = Scene.Inactive(Scene.Add<MakeFoodGameViewController>("MakeFoodGVC", root));
 		var g = gvc.transform;

@@ -40,16 +40,8 @@ public static partial class Pages
 		story.headIcons = Sprites(2);
 		Button("SkipBtn", story.transform, 8.5f, 4.5f, story.SkipAll);
 
-		var canvas = Scene.Ui("Canvas", root);
-		canvas.localScale = Vector3.one * 0.01f;
-		var ui = pm.uiController = canvas.gameObject.AddComponent<CureUIController>();
-		var top = Scene.Ui("Top", canvas, 0, 540);
-		ui.btnHome = Scene.Ui("BtnHome", top, -860, 100);
-		ui.btnStore = Scene.Ui("BtnStore", top, 860, 100);
-		ui.btnMoregame = Scene.Ui("BtnMoregame", top, 720, 100);
-		var left = Scene.Ui("Left", canvas, -960, 0);
-		var bar = ui.firstBar = Scene.Ui("FirstBar", left, -90, 0);
-		Scene.Ui("FirstBarBg", bar);
+		var ui = pm.uiController = ToolBars<CureUIController>(root);
+		var bar = ui.firstBar;
 		gvc.tools = new[] {
 			CureTool("PaperTool", bar, 300, gvc.OnPaperHoverTarget, paperSlot),
 			CureTool("XRayTool", bar, 150, gvc.OnXRayHoverTarget, wound),
@@ -64,10 +56,8 @@ public static partial class Pages
 		Scene.Inactive(Scene.Add<Armature>("NeedleAnim", needle.transform));
 		needle.triggerPos = Scene.Ui("NeedleTip", needle.transform, 0, -40);
 
-		ui.secondBar = Scene.Ui("SecondBar", left, -120, 0);
-		Scene.Ui("Content", Scene.Ui("Viewport", Scene.Ui("ScrollBar", ui.secondBar)));
 		Button("BarDoneBtn", ui.secondBar, 0, -450, ui.HideSecondBar);
-		ui.FragranceIcons = Scene.Ui("FragranceIcons", left);
+		ui.FragranceIcons = Scene.Ui("FragranceIcons", bar.parent);
 		ui.SecondIcons = new[] {
 			CureBar("IceBag", ui.FragranceIcons, gvc.ChangeIceBag),
 			CureBar("Patch", ui.FragranceIcons, gvc.ChangePatch),
