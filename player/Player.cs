@@ -128,11 +128,19 @@ public class Player
 	bool Refused(GameObject go, Behaviour taker)
 	{
 		var image = go.GetComponent<Image>();
-		string why = blocked ? "input is blocked" : image != null && !image.raycastTarget ? "it takes no touch"
+		string why = blocked ? "input is blocked" : BehindPopup(go) ? "a popup is over it" : image != null && !image.raycastTarget ? "it takes no touch"
 			: taker != null && !taker.enabled ? "it is not enabled" : null;
 		if (why != null)
 			output.WriteLine(go.name + " not taken: " + why);
 		return why != null;
+	}
+
+	// In the scenes each popup lies over the whole screen: while one is shown, only its own objects take input.
+	bool BehindPopup(GameObject go)
+	{
+		for (var t = go.transform; t != null; t = t.parent)
+			if (t.GetComponent<BasePopUp>() != null) return false;
+		return shownPopups.Count > 0;
 	}
 
 	static Vector2 Screen(Vector3 world)

@@ -1,11 +1,12 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// Bandage popup: the brush paints the bandage, a pattern icon sets its pattern and the stickers
-/// under stickerContainer are dragged into place. Close hands the bandage to the game view, if
-/// anything was painted or chosen.
+/// under stickerContainer are dragged into place. Close hands the bandage to the game view, once,
+/// if anything was painted, chosen or placed.
 /// </summary>
 public class BandagePopupController : BasePopUp
 {
@@ -16,10 +17,12 @@ public class BandagePopupController : BasePopUp
 	public RectTransform patternIcons;
 
 	private bool m_Changed;
+	private Vector3[] m_StickerHomes;
 
 	protected override IEnumerator Start()
 	{
 		checkViewLoaded = CurePageManager.Instance.gameViewController;
+		m_StickerHomes = ChildPositions(stickerContainer);
 		return base.Start();
 	}
 
@@ -51,7 +54,7 @@ public class BandagePopupController : BasePopUp
 
 	public void OnClickClose()
 	{
-		if (m_Changed)
+		if ((m_Changed || !ChildPositions(stickerContainer).SequenceEqual(m_StickerHomes)) && !m_Closing)
 		{
 			CurePageManager.Instance.gameViewController.RefreshBandageDisplay(this);
 		}

@@ -13,7 +13,7 @@ namespace CT.EnhancedFramework
 	{
 		protected BaseView checkViewLoaded;
 		private Transform m_From;
-		private bool m_Closing;
+		protected bool m_Closing;
 
 		public static T Show<T>(string prefabName, Transform from = null) where T : BasePopUp
 		{
@@ -97,6 +97,17 @@ namespace CT.EnhancedFramework
 					tool.Unlock(false);
 				}
 			}
+		}
+
+		// The local positions of parent's children, so a popup can tell which stickers were dragged.
+		protected static Vector3[] ChildPositions(Transform parent)
+		{
+			var positions = new Vector3[parent.childCount];
+			for (int i = 0; i < positions.Length; i++)
+			{
+				positions[i] = parent.GetChild(i).localPosition;
+			}
+			return positions;
 		}
 
 		// callBack is not used: its one caller passes null.

@@ -27,7 +27,7 @@ public class CureUIController : CleanupUIController
 	public new void HideSecondBar()
 	{
 		var view = CurePageManager.Instance.gameViewController;
-		Action onClosed = SecondIcons[0].gameObject.activeSelf ? (Action) view.StartIceBagAnimation : view.StartNeedleAnimation;
+		Action onClosed = SecondIcons[0].gameObject.activeInHierarchy ? (Action) view.StartIceBagAnimation : view.StartNeedleAnimation;
 		BlockLayer.Show("BlockLayer2");
 		secondBar.DOKill(false);
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1f, 0.4f);

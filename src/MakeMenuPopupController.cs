@@ -1,11 +1,12 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// Menu popup: the brush paints the menu, a pattern icon sets its pattern and the stickers under
-/// menuContainer's "Stickers" are dragged into place. Close hands the menu to the table, if
-/// anything was painted or chosen.
+/// menuContainer's "Stickers" are dragged into place. Close hands the menu to the table, once,
+/// if anything was painted, chosen or placed.
 /// </summary>
 public class MakeMenuPopupController : BasePopUp
 {
@@ -16,10 +17,12 @@ public class MakeMenuPopupController : BasePopUp
 	public RectTransform patternIcons;
 
 	private bool m_Changed;
+	private Vector3[] m_StickerHomes;
 
 	protected override IEnumerator Start()
 	{
 		checkViewLoaded = MakeFoodPageManager.Instance.gameViewController;
+		m_StickerHomes = ChildPositions(menuContainer.Find("Stickers"));
 		return base.Start();
 	}
 
@@ -52,7 +55,7 @@ public class MakeMenuPopupController : BasePopUp
 
 	public void OnClickClose()
 	{
-		if (m_Changed)
+		if ((m_Changed || !ChildPositions(menuContainer.Find("Stickers")).SequenceEqual(m_StickerHomes)) && !m_Closing)
 		{
 			MakeFoodPageManager.Instance.gameViewController.RefreshMenuDisplay(this);
 		}

@@ -40,6 +40,8 @@ public static partial class Pages
 		var magic = drag.gameObject.AddComponent<MagicBottleTool>();
 		magic.drop = Scene.Inactive(Scene.Add<SpriteRenderer>("Drop", drag)).transform;
 		drag.gameObject.SetActive(false);
+		// Taking a hinted tool hides the hand tip.
+		drag.GetComponent<CollisionTriggerTool>().onTouchBegin.AddPersistentListener(t => ui.HideHandTip());
 
 		var tweezer = gvc.toolTweezer = Level1Tool("TweezerTool", bar, 150, gvc, gvc.OnHoverScales).GetComponent<CollisionTriggerTool>();
 		var logic = tweezer.transform.GetChild(0).gameObject.AddComponent<TweezerLogic>();
@@ -48,6 +50,7 @@ public static partial class Pages
 		laser.hoverParticle = Scene.Inactive(Scene.Add<ParticleSystem>("LaserParticle", laser.transform));
 		var ointment = Level1Tool("OintmentTool", bar, -150, gvc, gvc.OnHoverScar).GetComponent<CollisionTriggerTool>();
 		ointment.gameObject.AddComponent<UITouchScale>();
+		ointment.onTouchBegin.AddPersistentListener(t => ui.HideHandTip());
 		var slot = Scene.Ui("Ointment", ointment.transform).gameObject.AddComponent<DisplaySpriteFrames>();
 		slot.gameObject.AddComponent<Image>();
 		slot.displaySpriteList.AddRange(Sprites(3));

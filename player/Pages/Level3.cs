@@ -78,6 +78,7 @@ public static partial class Pages
 		var fragrance = CleanupTool("Fragrance", bar, 0, gv.OnFragranceHoverTarget, Scene.Box(target.gameObject));
 		Scene.Ui("FragranceIcon", fragrance.transform).gameObject.AddComponent<Image>();
 		fragrance.gameObject.SetActive(false);
+		fragrance.onTouchBegin.AddPersistentListener(t => ui.HideHandTip());
 		gv.fragranceTool = fragrance.gameObject;
 		var broom = CleanupTool("Broom", bar, -150, gv.OnBroomHoverTarget, dust1, dust2);
 		broom.onTouchBegin.AddPersistentListener(gv.OnBroomTouchBegin);

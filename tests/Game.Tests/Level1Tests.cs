@@ -48,4 +48,11 @@ public class Level1Tests
 		for (int i = 0; i < 3; i++)
 			Assert.NotNull(GameObject.Find("BodyScale" + i));
 	}
+
+	[Fact]
+	public void TakingTheHintedToolHidesTheHandTip()
+	{
+		Play.Run("Level1", Story + "click MagicBottleClick\nwait 1.5\ndrag MagicBottleDrag MiaBody 0.1\n");
+		Assert.Null(GameObject.Find("HandTip"));
+	}
 }

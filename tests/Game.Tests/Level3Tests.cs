@@ -18,6 +18,8 @@ public class Level3Tests
 		Assert.Contains("doneCount: 5", output);
 		Assert.Contains("popup PresentPopup(Clone) shown", output);
 		Assert.Equal(4, PlayerPrefs.GetInt("UnlockMapLevel"));
+		// The fragrance hint went when the fragrance was taken.
+		Assert.Null(GameObject.Find("HandTip"));
 		Assert.Equal(1, PlayerPrefs.GetInt("LvCompleteCount"));
 	}
 

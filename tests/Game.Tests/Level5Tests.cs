@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -29,5 +30,23 @@ public class Level5Tests
 		Assert.DoesNotContain("doneCount", output);
 		Assert.Equal(1f, GameObject.Find("PaperSlot").GetComponent<Bone2D.Slot>().color.a);
 		Assert.Equal(3f, GameObject.Find("PaperTool").transform.position.y, 3);
+	}
+
+	[Fact]
+	public void TheNeedleBeforeTheIceBagStitchesAndLeavesTheIceBagToDo()
+	{
+		var output = Play.Run("Level5", Story + "drag NeedleTool NeedleTarget\nwait 2\nclick Patch2\nwait 1\nclick BarDoneBtn\nwait 7\n"
+			+ "drag IceBagTool IceBagTarget\nwait 2\nclick IceBag2\nwait 1\nclick BarDoneBtn\nwait 7\n", 5);
+		Assert.DoesNotContain("not taken", output);
+		Assert.InRange(output.IndexOf("Sounds/LV5/needle"), 0, output.IndexOf("Sounds/LV5/towel"));
+		Assert.Contains("doneCount: 2", output);
+	}
+
+	[Fact]
+	public void DoneTappedTwiceHandsTheBandageOnOnce()
+	{
+		var output = Play.Run("Level5", Story + "drag XRayTool Wound\nwait 2\nclick Pattern2\nclick BandageDoneBtn\nwait 0.05\n"
+			+ "click BandageDoneBtn\nwait 1\n", 5);
+		Assert.Single(Regex.Matches(output, "doneCount: 1"));
 	}
 }
