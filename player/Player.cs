@@ -128,7 +128,8 @@ public class Player
 	bool Refused(GameObject go, Behaviour taker)
 	{
 		var image = go.GetComponent<Image>();
-		string why = blocked ? "input is blocked" : BehindPopup(go) ? "a popup is over it" : image != null && !image.raycastTarget ? "it takes no touch"
+		string why = blocked ? "input is blocked" : BehindPopup(go) ? "a popup is over it"
+			: image != null && !image.raycastTarget ? "it takes no touch"
 			: taker != null && !taker.enabled ? "it is not enabled" : null;
 		if (why != null)
 			output.WriteLine(go.name + " not taken: " + why);
