@@ -54,7 +54,7 @@ public class BandagePopupController : BasePopUp
 
 	public void OnClickClose()
 	{
-		if ((m_Changed || !ChildPositions(stickerContainer).SequenceEqual(m_StickerHomes)) && !m_Closing)
+		if (m_Changed || !ChildPositions(stickerContainer).SequenceEqual(m_StickerHomes))
 		{
 			CurePageManager.Instance.gameViewController.RefreshBandageDisplay(this);
 		}

@@ -13,7 +13,7 @@ namespace CT.EnhancedFramework
 	{
 		protected BaseView checkViewLoaded;
 		private Transform m_From;
-		protected bool m_Closing;
+		private bool m_Closing;
 
 		public static T Show<T>(string prefabName, Transform from = null) where T : BasePopUp
 		{
@@ -72,6 +72,7 @@ namespace CT.EnhancedFramework
 
 		/// <summary>
 		/// Shrinks the popup out, then OnClose and destroy. Tweens on its children are left running.
+		/// The block layer is held until the popup is gone, so a closing popup takes no more input.
 		/// </summary>
 		protected void Close()
 		{
@@ -80,11 +81,13 @@ namespace CT.EnhancedFramework
 				return;
 			}
 			m_Closing = true;
+			BlockLayer.Show("BlockLayer2");
 			transform.DOKill();
 			transform.DOScale(Vector3.zero, 0.25f).SetEase(Ease.InBack).OnComplete(() =>
 			{
 				OnClose();
 				Destroy(gameObject);
+				BlockLayer.Remove();
 			});
 		}
 

@@ -55,7 +55,7 @@ public class MakeMenuPopupController : BasePopUp
 
 	public void OnClickClose()
 	{
-		if ((m_Changed || !ChildPositions(menuContainer.Find("Stickers")).SequenceEqual(m_StickerHomes)) && !m_Closing)
+		if (m_Changed || !ChildPositions(menuContainer.Find("Stickers")).SequenceEqual(m_StickerHomes))
 		{
 			MakeFoodPageManager.Instance.gameViewController.RefreshMenuDisplay(this);
 		}

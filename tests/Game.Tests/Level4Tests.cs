@@ -50,4 +50,14 @@ public class Level4Tests
 		Assert.Contains("doneCount: 2", output);
 		Assert.Equal(1, GameObject.Find("TableMenuStickers").transform.childCount);
 	}
+
+	[Fact]
+	public void TheCupcakesDoneTappedTwiceCountsOnce()
+	{
+		var output = Play.Run("Level4", Story + "drag Soap Dish\ndrag Brush Dish\nwait 3\ndrag CupcakeTool CupcakeSpot\nwait 1\n"
+			+ "drag BatterBowl CupcakeBake\nwait 3\ndrag CupcakeTray OvenPan\nwait 14\nclick cream_2\nclick CupcakeDoneBtn\n"
+			+ "click CupcakeDoneBtn\nwait 7\n", 4);
+		Assert.Single(Regex.Matches(output, "doneCount: 2"));
+		Assert.DoesNotMatch("doneCount: 3", output);
+	}
 }
