@@ -327,7 +327,7 @@ public class CleanupGameViewController : BaseView
 			tool.currentCollider.transform.GetComponentInChildren<SpriteMaskTweener>().play();
 
 			tool.enabled = true;
-			tool.SetDragEnable(true);
+			tool.SetDragEnable(tool.targetColliderCount > 0);
 			
 			tool.drager.backDuring = 0;
 			tool.drager.BackPosition();

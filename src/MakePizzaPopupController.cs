@@ -110,7 +110,7 @@ public class MakePizzaPopupController : BasePopUp
         pizzaToolPizza.parent = currentTarget;
 
         pizzaToolPizza.DOScale(Vector3.one * 0.8f, 0.5f);
-        pizzaToolPizza.DOJump(new Vector3(-0.3f,0,0), 1.2f, 1, 0.75f).OnComplete(() =>
+        pizzaToolPizza.DOLocalJump(new Vector3(-0.3f,0,0), 1.2f, 1, 0.75f).OnComplete(() =>
         {
 
 

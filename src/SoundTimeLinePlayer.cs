@@ -197,12 +197,13 @@ public class SoundTimeLinePlayer : MonoBehaviour
         }
 
         /// <summary>
-        /// Throws if no entry is pending, since _nowData is read without a null check.
+        /// The offset runs to the pending entry, or to the next one queued; 0 when none is left.
         /// </summary>
         public float Skip()
         {
             _isSkip = true;
-            var offset = _nowData.timeLine - timeTick;
+            var next = _nowData ?? (_timeLineQueue.Count > 0 ? _timeLineQueue.Peek() : null);
+            var offset = next != null ? next.timeLine - timeTick : 0f;
             Debug.Log("Skip: " + offset);
             return offset;
         }

@@ -30,6 +30,16 @@ public class Level4Tests
 	}
 
 	[Fact]
+	public void ThePizzaJumpsIntoTheOvenSlot()
+	{
+		Play.Run("Level4", Story + "drag Soap Dish\ndrag Brush Dish\nwait 3\ndrag PizzaTool PizzaSpot\nwait 1\n"
+			+ "drag PizzaDough TrayPizza\nwait 2\ndrag PizzaTray PizzaOvenSlot\nwait 2\n", 4);
+		var pizza = GameObject.Find("TrayPizza").transform;
+		Assert.Equal(GameObject.Find("PizzaOvenSlot").transform, pizza.parent);
+		Assert.Equal(new Vector3(-0.3f, 0, 0), pizza.localPosition);
+	}
+
+	[Fact]
 	public void ADishDroppedOutOfTurnIsIgnored()
 	{
 		Play.Run("Level4", Story + Tasks + "drag Salad GirlPlate\ndrag Cupcake BoyPlate\nwait 1\ndrag Pizza BoyPlate\nwait 1\n", 4);
