@@ -404,8 +404,8 @@ public class CleanupGameViewController : BaseView
 	
 	void ShowMagicParticle()
 	{
-		var magicParticlePerfab = Resources.Load<Transform>("MagicParticle");
-		Transform  magicParticle = GameObject.Instantiate(magicParticlePerfab);
+		var magicParticlePrefab = Resources.Load<Transform>("MagicParticle");
+		Transform  magicParticle = GameObject.Instantiate(magicParticlePrefab);
 		magicParticle.gameObject.SetActive(true);
 	}
 	

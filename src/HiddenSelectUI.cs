@@ -73,11 +73,11 @@ public class HiddenSelectUI : MonoBehaviour
 	/// </summary>
 	void PromptAnimation(Transform target, bool disable = false)
 	{
-		var startScale = 0.2f;
+		var pulse = 0.2f;
 		var originScale = Vector3.one;
 		var duration = 0.5f;
 		var seq = DOTween.Sequence();
-		seq.Append(target.DOScale(originScale * (1 + startScale), duration / 2));
+		seq.Append(target.DOScale(originScale * (1 + pulse), duration / 2));
 		seq.Append(target.DOScale(new Vector3(originScale.x, originScale.y, 1), duration / 2));
 		if (disable)
 		{
@@ -113,9 +113,9 @@ public class HiddenSelectUI : MonoBehaviour
 	/// </summary>
 	void ClickDone(int index)
 	{
-		var shader = hiddContentList[index];
-		var scale = shader.GetChild(0);
-		scale.DOScale(Vector3.one, duration: 0.5f);
+		var icon = hiddContentList[index];
+		var foundMark = icon.GetChild(0);
+		foundMark.DOScale(Vector3.one, duration: 0.5f);
 
 		var target = targetHiddContentList[index];
 		var spriteFrames = target.GetComponent<DisplaySpriteFrames>();
@@ -124,7 +124,7 @@ public class HiddenSelectUI : MonoBehaviour
 		target.DORotate(new Vector3(0, 0, 360), 0.5f).SetRelative();
 		PromptAnimation(target, true);
 
-		hiddContentList.Remove(shader);
+		hiddContentList.Remove(icon);
 		targetHiddContentList.Remove(target);
 		// Found count = total minus remaining, e.g. 8 total with 5 left shows 3.
 		countText.text = (_totalCount - targetHiddContentList.Count).ToString();

@@ -169,10 +169,10 @@ public class Level2Story : MonoBehaviour
 
 	private void OnFinish()
 	{
-		var obj = GameObject.Find("SkipBtn");
-		if(obj != null)
+		var skipBtn = GameObject.Find("SkipBtn");
+		if(skipBtn != null)
 		{
-			obj.SetActive(false);
+			skipBtn.SetActive(false);
 		}
 		// OnStoryEnd fires only after the top background has slid off and been destroyed; it has
 		// no null check.

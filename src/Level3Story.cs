@@ -136,11 +136,10 @@ public class Level3Story : MonoBehaviour
         }
 
 
-        var tl = (int)data.timeLine;
         // timeLine is 1-based for head icons; values out of range keep the previous icon.
-        tl -= 1;
-        if (tl >= 0 && tl < headIcons.Length)
-            bottomText.headIcon.sprite = headIcons[tl];
+        var headIconIndex = (int)data.timeLine - 1;
+        if (headIconIndex >= 0 && headIconIndex < headIcons.Length)
+            bottomText.headIcon.sprite = headIcons[headIconIndex];
     }
 
     public void Skip()
@@ -177,10 +176,10 @@ public class Level3Story : MonoBehaviour
         miaArmature.gameObject.SetActive(true);
         miaArmature.PlayAnimationByIndex(5);
 
-        var platformAdapt = GameObject.Find("SkipBtn");
-        if (platformAdapt != null)
+        var skipBtn = GameObject.Find("SkipBtn");
+        if (skipBtn != null)
         {
-            platformAdapt.SetActive(false);
+            skipBtn.SetActive(false);
         }
 
         // Throws if nothing subscribed to OnStoryEnd.

@@ -86,11 +86,10 @@ public class Level4Story : MonoBehaviour
             mainArmature.PlayAnimationByIndex(2);
         }
 
-        var tl = (int)data.timeLine;
         // timeLine is 1-based for head icons; out-of-range values leave the icon unchanged.
-        tl -= 1;
-        if (tl >= 0 && tl < headIcons.Length)
-            bottomText.headIcon.sprite = headIcons[tl];
+        var headIconIndex = (int)data.timeLine - 1;
+        if (headIconIndex >= 0 && headIconIndex < headIcons.Length)
+            bottomText.headIcon.sprite = headIcons[headIconIndex];
     }
 
     public void Skip()
@@ -119,10 +118,10 @@ public class Level4Story : MonoBehaviour
 
     private void OnFinish()
     {
-        var platformAdapt = GameObject.Find("SkipBtn");
-        if (platformAdapt != null)
+        var skipBtn = GameObject.Find("SkipBtn");
+        if (skipBtn != null)
         {
-            platformAdapt.SetActive(false);
+            skipBtn.SetActive(false);
         }
         // Throws if nothing subscribed to OnStoryEnd.
         OnStoryEnd.Invoke();

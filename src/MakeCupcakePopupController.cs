@@ -89,9 +89,9 @@ public class MakeCupcakePopupController : BasePopUp
         tool.enabled = false;
         tool.SetDragEnable(false);
 
-        var bowlTranform = tool.currentCollider.transform;
+        var bowlTransform = tool.currentCollider.transform;
 
-        tool.transform.DOMove(bowlTranform.position + new Vector3(0.5f, 2.2f, 0), 0.5f).OnComplete(() =>
+        tool.transform.DOMove(bowlTransform.position + new Vector3(0.5f, 2.2f, 0), 0.5f).OnComplete(() =>
         {
             bowl.PlayAnimationByIndex(1);
 
@@ -148,11 +148,11 @@ public class MakeCupcakePopupController : BasePopUp
         tool.enabled = false;
         tool.SetDragEnable(false);
 
-        var ovenPanTranform = tool.currentCollider.transform;
+        var ovenPanTransform = tool.currentCollider.transform;
 
         var treatTransform = tool.transform.GetChild(0);
 
-        treatTransform.parent = ovenPanTranform;
+        treatTransform.parent = ovenPanTransform;
         // The treat is reparented to the oven pan before it shrinks and jumps in.
         treatTransform.DOScale(Vector3.one * 0.8f, 0.5f);
         treatTransform.DOJump(new Vector3(-0.2f, 0.2f, 0f), 1.2f, 1, 0.75f).OnComplete(() =>
@@ -223,8 +223,8 @@ public class MakeCupcakePopupController : BasePopUp
         // underscore yields the whole name.
         var num = go.name.Substring(go.name.LastIndexOf("_") + 1);
 
-        var savingPath = "Level4/cream/cream_" + num + ".png";
-        StartCoroutine(LoadSpriteAndReplace(savingPath, cupcakeCream, null));
+        var creamPath = "Level4/cream/cream_" + num + ".png";
+        StartCoroutine(LoadSpriteAndReplace(creamPath, cupcakeCream, null));
         GamePageManager.gamePageInstance.SetSounds(new string[] { "Vo/45", "Vo/46", "Vo/47" });
         GamePageManager.gamePageInstance.PlayRandomSound();
     }

@@ -13,7 +13,7 @@ public class MakeFoodGameViewController : BaseView
 
     [Space]
     public UIToolCompleteCheck[] tools;
-    private int _cucrrentFinishStep = 0;
+    private int _currentFinishStep = 0;
     public bool debugTest;
 
     [Space]
@@ -192,8 +192,8 @@ public class MakeFoodGameViewController : BaseView
         // The popup's sticker renderers have their colliders and SpriteDrag removed and their
         // sorting reset before the clone is made. The popup's own stickers are changed too, not
         // just the copy.
-        Transform ssr = controller.menuContainer.Find("Stickers");
-        SpriteRenderer[] srs = ssr.GetComponentsInChildren<SpriteRenderer>(true);
+        Transform stickers = controller.menuContainer.Find("Stickers");
+        SpriteRenderer[] srs = stickers.GetComponentsInChildren<SpriteRenderer>(true);
         foreach (var item in srs)
         {
             item.sortingLayerName = "Default";
@@ -202,10 +202,10 @@ public class MakeFoodGameViewController : BaseView
             DestroyImmediate(item.GetComponent<SpriteDrag>());
         }
 
-        Transform nt = Instantiate<Transform>(ssr);
-        nt.parent = menuContainer;
-        nt.localScale = Vector3.one;
-        nt.localPosition = Vector3.zero;
+        Transform stickersCopy = Instantiate<Transform>(stickers);
+        stickersCopy.parent = menuContainer;
+        stickersCopy.localScale = Vector3.one;
+        stickersCopy.localPosition = Vector3.zero;
 
         SetToolDone(tools[1].gameObject);
 
@@ -425,7 +425,7 @@ public class MakeFoodGameViewController : BaseView
     {
         string n = tool.name;
         Debug.Log(n);
-        if (n == "Salad" && _cucrrentFinishStep == 3)
+        if (n == "Salad" && _currentFinishStep == 3)
         {
             SpriteDragHoverListener hl = tool.GetComponent<SpriteDragHoverListener>();
             hl.removeSpecifiedTarget(target);
@@ -447,7 +447,7 @@ public class MakeFoodGameViewController : BaseView
 
 
         }
-        else if (n == "Pizza" && _cucrrentFinishStep == 1)
+        else if (n == "Pizza" && _currentFinishStep == 1)
         {
             SpriteDragHoverListener hl = tool.GetComponent<SpriteDragHoverListener>();
             hl.removeSpecifiedTarget(target);
@@ -464,7 +464,7 @@ public class MakeFoodGameViewController : BaseView
                 });
             });
         }
-        else if (n == "Cupcake" && _cucrrentFinishStep == 5)
+        else if (n == "Cupcake" && _currentFinishStep == 5)
         {
             // The first cupcake target loses its collider so the same drop cannot fire again. The
             // cupcake's next target is then switched to girlPanzi.
@@ -494,7 +494,7 @@ public class MakeFoodGameViewController : BaseView
                 });
             });
         }
-        else if (n == "Cupcake" && _cucrrentFinishStep == 7)
+        else if (n == "Cupcake" && _currentFinishStep == 7)
         {
             SpriteDragHoverListener hl = tool.GetComponent<SpriteDragHoverListener>();
             hl.removeSpecifiedTarget(target);
@@ -539,14 +539,14 @@ public class MakeFoodGameViewController : BaseView
                 AudioManager.Instance.PlaySoundEffect(SoundNames[0], 1, 0.5f);
             AnimIndex.RemoveAt(0);
             SoundNames.RemoveAt(0);
-            // _cucrrentFinishStep counts played finish animations. OnToolHoverTarget accepts a
+            // _currentFinishStep counts played finish animations. OnToolHoverTarget accepts a
             // dish only at a matching count: pizza at 1, salad at 3, cupcake at 5 and then 7. Each
             // accepted drop plays two animations, which moves the count on to the next gate.
-            _cucrrentFinishStep++;
+            _currentFinishStep++;
             // The first finish animation is played when all five tasks are done. Only then do the
             // three food parents get their colliders enabled, so the dishes can be dragged to the
             // characters.
-            if (_cucrrentFinishStep == 1)
+            if (_currentFinishStep == 1)
             {
                 Debug.Log("===FinishAnimation===");
                 pizzaParent.GetComponent<Collider2D>().enabled = true;

@@ -81,23 +81,23 @@ public class MakeSaladPopupController : BasePopUp
         tool.gameObject.SetActive(false);
         // The armature's name picks the branch. Any name other than cuke_cut or tomato_cut leaves
         // the tool hidden and the block layer up.
-        Armature spring = tool.currentCollider.GetComponent<Armature>();
+        Armature cutArmature = tool.currentCollider.GetComponent<Armature>();
 
-        if (spring.name == "cuke_cut")
+        if (cutArmature.name == "cuke_cut")
         {
             AudioManager.Instance.PlaySoundEffect("Vo/48");
             // Eleven cuts for the cucumber against six for the tomato, each 0.5 s apart after a
             // 0.5 s lead-in, paced to the length of each cut animation.
             StartCoroutine(PlayCutSound(11));
 
-            spring.PlayAnimationByIndex(0, () =>
+            cutArmature.PlayAnimationByIndex(0, () =>
             {
                 BlockLayer.Remove();
 
                 ShowBowl(() =>
                 {
                     // The cut piece's parent becomes draggable only after the bowl has slid in.
-                    spring.transform.parent.GetComponent<UGUIDrag>().enabled = true;
+                    cutArmature.transform.parent.GetComponent<UGUIDrag>().enabled = true;
                     handTip.transform.position = cuke.transform.position;
                     handTip.gameObject.SetActive(true);
                     handTip.transform.DOMove(bowl.transform.position + new Vector3(0, 0.1f, 0), 1.0f).SetLoops(4).OnComplete(() =>
@@ -110,17 +110,17 @@ public class MakeSaladPopupController : BasePopUp
 
             });
         }
-        else if (spring.name == "tomato_cut")
+        else if (cutArmature.name == "tomato_cut")
         {
             StartCoroutine(PlayCutSound(6));
             AudioManager.Instance.PlaySoundEffect("Vo/48");
-            spring.PlayAnimationByIndex(1, () =>
+            cutArmature.PlayAnimationByIndex(1, () =>
             {
                 BlockLayer.Remove();
 
                 ShowBowl(() =>
                 {
-                    spring.transform.parent.GetComponent<UGUIDrag>().enabled = true;
+                    cutArmature.transform.parent.GetComponent<UGUIDrag>().enabled = true;
                     handTip.transform.position = tomato.transform.position;
                     handTip.gameObject.SetActive(true);
                     handTip.transform.DOMove(bowl.transform.position + new Vector3(0, 0.1f, 0), 1.0f).SetLoops(4).OnComplete(() =>
@@ -197,11 +197,11 @@ public class MakeSaladPopupController : BasePopUp
                 tomato.transform.DOLocalMoveX(-1024 + 256, 0.5f).SetRelative().SetEase(Ease.OutBack);
 
 
-                var drager = toolKnife.GetComponent<CollisionTriggerTool>();
-                drager.gameObject.SetActive(true);
-                drager.enabled = true;
-                drager.SetDragEnable(true);
-                drager.drager.BackPosition();
+                var knife = toolKnife.GetComponent<CollisionTriggerTool>();
+                knife.gameObject.SetActive(true);
+                knife.enabled = true;
+                knife.SetDragEnable(true);
+                knife.drager.BackPosition();
             });
 
             // Runs at once, not after HideBowl, so input comes back while the bowl is still

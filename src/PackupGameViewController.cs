@@ -88,11 +88,11 @@ public class PackupGameViewController : BaseView
 				});
 			});
 
-			StartCoroutine(PlaySososo());
+			StartCoroutine(PlaySwooshes());
 		}));
 	}
 
-	private IEnumerator PlaySososo()
+	private IEnumerator PlaySwooshes()
 	{
 		yield return new WaitForSeconds(0.5f);
 		// Eight swooshes 0.7s apart, about 5.6s after the first 0.5s delay.
