@@ -116,7 +116,7 @@ public class CleanupGameViewController : BaseView
 			},true);
 
 			// Share of spots already cleared: with 4 total and 1 left, progress is 0.75.
-			var progress = (float)(tool.totalColliderCount - tool.targetColliderCount)/(float)tool.totalColliderCount;
+			var progress = (float)(tool.totalColliderCount - tool.targetColliderCount)/tool.totalColliderCount;
 			Messenger.DispatchEvent<string, float>("event_set_progress_indicator_progress", tool.name, progress);
 			CleanupPageManager.Instance.quanpingsmallParticle.transform.position = slot.transform.position;
 			CleanupPageManager.Instance.quanpingsmallParticle.Play();
@@ -229,7 +229,7 @@ public class CleanupGameViewController : BaseView
 			AudioManager.Instance.PlaySoundEffect("UI/shiny",1f);	
 			
 			moveSprRender.enabled = false;
-		});;
+		});
 	}
 	
 	public void OnChangeFragranceDone()
@@ -265,8 +265,7 @@ public class CleanupGameViewController : BaseView
 		{
 			target.DOKill();
 			
-			var dolocal = target.DOLocalMoveX(-1,0.5f).SetRelative().SetEase(Ease.InBack);
-			dolocal.OnComplete(()=>{
+			target.DOLocalMoveX(-1,0.5f).SetRelative().SetEase(Ease.InBack).OnComplete(()=>{
 				GameObject.Destroy(target.gameObject);
 			});
 

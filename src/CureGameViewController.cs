@@ -352,7 +352,7 @@ public class CureGameViewController : BaseView {
 
             // Progress counts finished colliders, so it is only sent when a slot completes. For
             // example, with 3 total and 1 remaining it reports 2/3.
-            float progress = (float)(tool.totalColliderCount - tool.targetColliderCount) / (float)tool.totalColliderCount;
+            float progress = (float)(tool.totalColliderCount - tool.targetColliderCount) / tool.totalColliderCount;
             Messenger.DispatchEvent<string, float>("event_set_progress_indicator_progress", tool.name, progress);
 
             CurePageManager.Instance.quanpingsmallParticle.transform.position = slot.transform.GetChild(0).position;
@@ -504,7 +504,7 @@ public class CureGameViewController : BaseView {
 
 			Transform star = Resources.Load<Transform> ("StarAnimImage");
 
-			Transform StarAnimImage = Instantiate (star) as Transform;
+			Transform StarAnimImage = Instantiate (star);
 			StarAnimImage.DOMove (t.transform.position + new Vector3(0.2f, 0, 0), 0.5f).SetDelay(0.5f).OnComplete (delegate {
 				Destroy (StarAnimImage.gameObject);
 			});
@@ -541,7 +541,7 @@ public class CureGameViewController : BaseView {
 	void ShowMagicParticle() {
 		Transform t = Resources.Load<Transform> ("MagicParticle");
 
-		Transform obj = Instantiate (t) as Transform;
+		Transform obj = Instantiate (t);
 
 		obj.gameObject.SetActive (true);
 	}

@@ -18,8 +18,7 @@ public class ExperimentBoom : MonoBehaviour
         target = null;
         for (int i = 0; i < transform.childCount; i++)
         {
-            var childTsf = transform.GetChild(i);
-            childTsf.gameObject.SetActive(true);
+            transform.GetChild(i).gameObject.SetActive(true);
         }
     }
 

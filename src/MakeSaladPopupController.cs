@@ -146,10 +146,9 @@ public class MakeSaladPopupController : BasePopUp
 
         yield return new WaitForSeconds(0.5f);
 
-        int countIndex = count;
-        while (countIndex > 0)
+        while (count > 0)
         {
-            countIndex--;
+            count--;
             AudioManager.Instance.PlaySoundEffect("Sounds/LV4/cut");
             yield return new WaitForSeconds(0.5f);
 
@@ -362,7 +361,7 @@ public class MakeSaladPopupController : BasePopUp
 
 
 
-            }); ;
+            });
         });
 
 

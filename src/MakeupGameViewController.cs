@@ -75,8 +75,8 @@ public class MakeupGameViewController : BaseView
         // The chosen bottle's position among its siblings selects which ointment is displayed;
         // tools[3] must carry an OintmentDisplay.
         tools[3].GetComponent<OintmentDisplay>().displaySlot.displayIndex = go.GetIndexInParent();
-        tools[3].GetComponent<UIToolCompleteCheck>().clickTool = false;
-        tools[3].GetComponent<UIToolCompleteCheck>().SetTouchEnable(true);
+        tools[3].clickTool = false;
+        tools[3].SetTouchEnable(true);
     }
 
     public void ShowOintmentToolDrag()
@@ -586,8 +586,7 @@ public class MakeupGameViewController : BaseView
             }
             else
             {
-                var t2 = tools[_currentToolIndex];
-                t2.SetTouchEnable(true);
+                tools[_currentToolIndex].SetTouchEnable(true);
             }
         }));
     }

@@ -163,7 +163,6 @@ public class SoundTimeLinePlayer : MonoBehaviour
                 // entry at 5 fires when the tick passes 5.1.
                 if (timeTick - _nowData.timeLine > 0.1f)
                 {
-                    var url = _nowData.filePath;
                     var audio = Resources.Load<AudioClip>(_nowData.filePath);
                     var length = 0f;
                     if (audio)
@@ -174,7 +173,7 @@ public class SoundTimeLinePlayer : MonoBehaviour
                     }
                     else
                     {
-                        Debug.LogError("can not find sound with path: " + url);
+                        Debug.LogError("can not find sound with path: " + _nowData.filePath);
                     }
 
                     //播放剧本​
