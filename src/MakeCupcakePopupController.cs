@@ -189,7 +189,7 @@ public class MakeCupcakePopupController : BasePopUp
         // this the finished cupcake would be destroyed along with it.
         cupcakeDone.transform.parent = oven.transform.parent;
 
-        cupcakeDone.transform.DOJump(new Vector3(0f, 0f, 0f), 2F, 1, 0.5f);
+        cupcakeDone.transform.DOJump(Vector3.zero, 2F, 1, 0.5f);
         cupcakeDone.transform.DOScale(cupcakeDone.transform.localScale * 1.3f, 0.5f);
 
 

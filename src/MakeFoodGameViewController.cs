@@ -433,7 +433,7 @@ public class MakeFoodGameViewController : BaseView
 
             tool.transform.parent = target.transform;
             tool.transform.DOScale(tool.transform.localScale * 0.5f, 0.5f);
-            tool.transform.DOLocalJump(Vector3.zero + new Vector3(-0.2f, 0.1f, 0), 1.2f, 1, 0.5f).OnComplete(() =>
+            tool.transform.DOLocalJump(new Vector3(-0.2f, 0.1f, 0), 1.2f, 1, 0.5f).OnComplete(() =>
             {
                 FinishAnimation(() =>
                 {
@@ -503,7 +503,7 @@ public class MakeFoodGameViewController : BaseView
             tool.transform.parent = target.transform;
             MakeFoodPageManager.Instance.uiController.HideHandTip();
 
-            tool.transform.DOLocalJump(Vector3.zero + new Vector3(0.4f, 0, 0), 1.2f, 1, 0.5f).OnComplete(() =>
+            tool.transform.DOLocalJump(new Vector3(0.4f, 0, 0), 1.2f, 1, 0.5f).OnComplete(() =>
             {
                 FinishAnimation(() =>
                 {

@@ -141,7 +141,7 @@ public class MakeupGameViewController : BaseView
         // at the origin.
         miaAnimator.Play("2default");
         container.DOScale(1f, 0.4f).SetEase(Ease.OutCubic);
-        container.DOLocalMove(new Vector3(0, 0, 0), 0.4f).SetEase(Ease.OutCubic).OnComplete(() =>
+        container.DOLocalMove(Vector3.zero, 0.4f).SetEase(Ease.OutCubic).OnComplete(() =>
         {
             if (callBack != null)
             {
